@@ -29,7 +29,7 @@ namespace SelveVia.ScavAPI.Log
         }
 
         /// <summary>
-        /// A method to assign a <see cref="LogMessageEvent"/> class 
+        /// A method to assign an <see cref="ILogMessageEvent"/> class 
         /// to the <see cref="Log"/>. If you do not do this, messages will
         /// be ignored.
         /// </summary>
@@ -317,7 +317,7 @@ namespace SelveVia.ScavAPI.Log
     public interface ILogCallback
     {
         /// <summary>
-        /// A method to assign a <see cref="LogMessageEvent"/> class 
+        /// A method to assign an <see cref="ILogMessageEvent"/> class 
         /// to the <see cref="Log"/>. If you do not do this, messages will
         /// be ignored.
         /// </summary>
